@@ -78,6 +78,8 @@ public class GameObject
     internal GameObject root => transform.parent?.gameObject.root ?? this;
     internal bool Under(GameObject top) => this == top || transform.parent != null && transform.parent.gameObject.Under(top);
 
+    internal static IEnumerable<T> All<T>() => live.Where(o => o.activeSelf).SelectMany(o => o.components.OfType<T>()).ToArray();
+
     internal static void Remove(Predicate<GameObject> which)
     {
         foreach (var o in live.FindAll(which)) o.destroyed = true;
@@ -125,17 +127,16 @@ public static class Engine
     public static void Frame()
     {
         Time.frameCount++;
-        foreach (var o in GameObject.live.ToArray())
-            foreach (var c in o.components.ToArray())
-                if (c is MonoBehaviour script && script.enabled && o.activeSelf && !o.destroyed)
-                {
-                    if (!script.started) { script.started = true; Call(script, "Start"); }
-                    Call(script, "Update");
-                }
+        foreach (var script in GameObject.All<MonoBehaviour>())
+            if (script.enabled && script.gameObject.activeSelf && !script.gameObject.destroyed)
+            {
+                if (!script.started) { script.started = true; Call(script, "Start"); }
+                Call(script, "Update");
+            }
         foreach (var w in waiting.ToArray())
             if (w.owner.gameObject.destroyed) waiting.Remove(w);
             else if (w.frame <= Time.frameCount) { waiting.Remove(w); Resume(w.owner, w.routine); }
-        foreach (var body in Physics2D.All<Rigidbody2D>()) body.Step(Time.deltaTime);
+        foreach (var body in GameObject.All<Rigidbody2D>()) body.Step(Time.deltaTime);
         Input.pressed.Clear();
     }
 
@@ -186,12 +187,10 @@ public static class Physics2D
 {
     public static Vector2 gravity = new(0, -9.81f);
 
-    internal static IEnumerable<T> All<T>() => GameObject.live.Where(o => o.activeSelf).SelectMany(o => o.components.OfType<T>()).ToArray();
-
     public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
     {
         var nearest = new RaycastHit2D();
-        foreach (var box in All<BoxCollider2D>())
+        foreach (var box in GameObject.All<BoxCollider2D>())
         {
             float near = 0, far = distance;
             if ((layerMask & 1 << box.gameObject.layer) != 0
@@ -232,7 +231,7 @@ public class Rigidbody2D : Component
         float bottom = own == null ? 0 : own.min.y;
         transform.position = (Vector2)transform.position + velocity * dt;
         if (own == null || velocity.y > 0) return;
-        foreach (var box in Physics2D.All<BoxCollider2D>())
+        foreach (var box in GameObject.All<BoxCollider2D>())
             if (box != own && !box.isTrigger && bottom >= box.max.y - 1e-3f && own.min.y < box.max.y
                 && own.max.x > box.min.x && own.min.x < box.max.x)
             {
