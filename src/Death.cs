@@ -137,7 +137,7 @@ void Update()
     // Grounded is computed here but not read in this class; MovePlayer0 does its own ground check.
     Grounded = Physics2D.Raycast(transform.position, Vector2.down, 1.2f, Ground);
     
-    isTouchingLava = Physics2D.Raycast(transform.position, Vector2.down, 1.4f, Lava);
+    isTouchingLava = spawn != null && Physics2D.Raycast(transform.position, Vector2.down, 1.4f, Lava);
     hitdamage = Physics2D.Raycast(transform.position, Vector2.down, 1.4f, Damage);
 
     activeScene = SceneManager.GetActiveScene();
@@ -355,15 +355,16 @@ void Update()
   {
     // Cleared so no lava respawn uses the old level's spawn before SceneSwitch finds the new one.
     spawn = null;
+    canSwitchScene = false;
     yield return SceneManager.UnloadSceneAsync(UnloadNumber);
     SceneManager.LoadScene(SceneToLoad, LoadSceneMode.Single);
+    yield return null;
     if(GameObject.Find("First Spawn") != null)
     {
       player.transform.position = GameObject.Find("First Spawn").transform.position;
     }
     Rig.velocity = Vector2.zero;
     StartCoroutine(EnableMovement());
-    canSwitchScene = false;
     AddHearts();
     StartCoroutine(SceneSwitch());
   }

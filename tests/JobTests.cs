@@ -23,6 +23,7 @@ public class JobTests
     {
         string from = Scene;
         Until("hold d 1", () => Scene != from && Scene != null);
+        Game.Run("wait 1");
     }
 
     static void JumpAtCheat()
