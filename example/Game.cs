@@ -120,7 +120,7 @@ public static class Game
         if (n < 8) Box("Flag", 10, 1, 0.2f, 2, FlagsLayer).isTrigger = true;
         else
             foreach (var x in new[] { 5f, 14f })
-                Box("Damage", x, -0.25f, 6, 0.5f, DamageLayer).gameObject.tag = "Damage";
+                Box("Damage", x, -0.25f, 6, 0.5f, DamageLayer);
         if (n == 1)
         {
             Box("Cheat", 4, 2.5f, 1, 2, CheatLayer).isTrigger = true;

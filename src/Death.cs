@@ -52,7 +52,6 @@ void Start()
     GoldHeart1.SetActive(false);
     GoldHeart2.SetActive(false);
     CHEATER.SetActive(false);
-    int sceneCount = SceneManager.sceneCount;
     // The player survives scene loads so hearts and position carry across levels; Restart destroys
     // it explicitly.
     DontDestroyOnLoad(player);
@@ -133,7 +132,6 @@ void Update()
       Dead();
     }
 
-    GameObject[] Enemy = GameObject.FindGameObjectsWithTag("Damage");
     // Grounded is computed here but not read in this class; MovePlayer0 does its own ground check.
     Grounded = Physics2D.Raycast(transform.position, Vector2.down, 1.2f, Ground);
     

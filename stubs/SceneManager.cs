@@ -20,7 +20,6 @@ public static class SceneManager
     static readonly List<int> loaded = new();
     internal static int active = -1;
 
-    public static int sceneCount => loaded.Count;
     public static Scene GetActiveScene() => new() { handle = active + 1 };
 
     public static void LoadScene(int sceneBuildIndex)

@@ -50,7 +50,7 @@ public class GameObject
     internal readonly List<Component> components = new();
     internal int scene = SceneManager.active;
     internal bool destroyed;
-    public string name, tag = "Untagged";
+    public string name;
     public int layer;
     public readonly Transform transform;
     public bool activeSelf { get; private set; } = true;
@@ -72,7 +72,6 @@ public class GameObject
     }
 
     public static GameObject Find(string name) => live.Find(o => o.activeSelf && o.name == name);
-    public static GameObject[] FindGameObjectsWithTag(string tag) => live.FindAll(o => o.activeSelf && o.tag == tag).ToArray();
     public override string ToString() => name;
 
     internal GameObject root => transform.parent?.gameObject.root ?? this;
